@@ -644,15 +644,15 @@ namespace TypingTetris
             }
             graphics.DrawString("now:", font, grayBrush, 0, (minoSize + minoSpace) * 5);
             graphics.DrawString(" line: " + nowLine, font, grayBrush, minoSpace, (minoSize + minoSpace) * 6);
-            graphics.DrawString(" LPM: " + nowLPM / 100 + "." + nowLPM % 100, font, grayBrush, minoSpace, (minoSize + minoSpace) * 7);
-            graphics.DrawString(" time: " + nowTime / 100 + "." + nowTime % 100, font, grayBrush, minoSpace, (minoSize + minoSpace) * 8);
+            graphics.DrawString(" LPM: " + nowLPM / 100 + "." + (nowLPM % 100).ToString("00"), font, grayBrush, minoSpace, (minoSize + minoSpace) * 7);
+            graphics.DrawString(" time: " + nowTime / 100 + "." + (nowTime % 100).ToString("00"), font, grayBrush, minoSpace, (minoSize + minoSpace) * 8);
             graphics.DrawString("before:", font, grayBrush, 0, (minoSize + minoSpace) * 10);
             graphics.DrawString(" line: " + beforeLine, font, grayBrush, minoSpace, (minoSize + minoSpace) * 11);
-            graphics.DrawString(" LPM: " + beforeLPM / 100 + "." + beforeLPM % 100, font, grayBrush, minoSpace, (minoSize + minoSpace) * 12);
-            graphics.DrawString(" time: " + beforeTime / 100 + "." + beforeTime % 100, font, grayBrush, minoSpace, (minoSize + minoSpace) * 13);
+            graphics.DrawString(" LPM: " + beforeLPM / 100 + "." + (beforeLPM % 100).ToString("00"), font, grayBrush, minoSpace, (minoSize + minoSpace) * 12);
+            graphics.DrawString(" time: " + beforeTime / 100 + "." + (beforeTime % 100).ToString("00"), font, grayBrush, minoSpace, (minoSize + minoSpace) * 13);
             graphics.DrawString("40lineHS:", font, grayBrush, 0, (minoSize + minoSpace) * 15);
-            graphics.DrawString(" LPM: " + _40LineHighScoreLPM / 100 + "." + _40LineHighScoreLPM % 100, font, grayBrush, minoSpace, (minoSize + minoSpace) * 16);
-            graphics.DrawString(" time: " + _40LineHighScoreTime / 100 + "." + _40LineHighScoreTime % 100, font, grayBrush, minoSpace, (minoSize + minoSpace) * 17);
+            graphics.DrawString(" LPM: " + _40LineHighScoreLPM / 100 + "." + (_40LineHighScoreLPM % 100).ToString("00"), font, grayBrush, minoSpace, (minoSize + minoSpace) * 16);
+            graphics.DrawString(" time: " + _40LineHighScoreTime / 100 + "." + (_40LineHighScoreTime % 100).ToString("00"), font, grayBrush, minoSpace, (minoSize + minoSpace) * 17);
         }
     }
 }
