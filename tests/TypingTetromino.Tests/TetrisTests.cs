@@ -80,19 +80,23 @@ namespace TypingTetromino.Tests
         }
 
         /// <summary>
-        /// ステージを空にし、g で落とす現在のミノの最下段だけが空くように最下行を埋める．
+        /// 一ラインずつ、ステージを空にして現在のミノの最下段だけが空くように最下行を埋め、g で落として消す．
         /// </summary>
-        public static void FillBottomRowForNowMino(Tetris tetris)
+        public static void ClearLines(Tetris tetris, int count)
         {
-            int[][] mino = Mino(tetris).GetNowMino();
-            int bottom = Enumerable.Range(0, mino.Length).Last(j => mino.Any(column => column[j] > 0));
-            for (int col = 0; col < 10; col++)
+            for (int line = 0; line < count; line++)
             {
-                for (int row = 0; row < 20; row++)
+                int[][] mino = Mino(tetris).GetNowMino();
+                int bottom = Enumerable.Range(0, mino.Length).Last(j => mino.Any(column => column[j] > 0));
+                for (int col = 0; col < 10; col++)
                 {
-                    bool hole = col - 3 >= 0 && col - 3 < mino.Length && mino[col - 3][bottom] > 0;
-                    SetCell(tetris, col, row, row == 19 && !hole ? 1 : 0);
+                    for (int row = 0; row < 20; row++)
+                    {
+                        bool hole = col - 3 >= 0 && col - 3 < mino.Length && mino[col - 3][bottom] > 0;
+                        SetCell(tetris, col, row, row == 19 && !hole ? 1 : 0);
+                    }
                 }
+                Type(tetris, 'G');
             }
         }
     }
@@ -214,8 +218,7 @@ namespace TypingTetromino.Tests
         public void StackReachingTopEndsGame()
         {
             Tetris tetris = new Tetris();
-            Game.FillBottomRowForNowMino(tetris);
-            Game.Type(tetris, 'G');
+            Game.ClearLines(tetris, 1);
             for (int col = 3; col < 7; col++)
             {
                 for (int row = 0; row < 20; row++)
@@ -244,12 +247,12 @@ namespace TypingTetromino.Tests
         {
             Tetris tetris = new Tetris();
             Thread.Sleep(30);
-            for (int i = 0; i < 40; i++)
-            {
-                Game.FillBottomRowForNowMino(tetris);
-                Game.Type(tetris, 'G');
-                Assert.Equal(i == 39 ? 40 : 0, Game.Field<int>(tetris, "beforeLine"));
-            }
+            Game.ClearLines(tetris, 39);
+            Assert.Equal(0, Game.Field<int>(tetris, "beforeLine"));
+
+            Game.ClearLines(tetris, 1);
+
+            Assert.Equal(40, Game.Field<int>(tetris, "beforeLine"));
 
             Assert.Equal(200, Game.Cells(tetris, 0).Split(' ').Length);
             Assert.Equal(0, Game.Field<int>(tetris, "nowLine"));
@@ -271,11 +274,7 @@ namespace TypingTetromino.Tests
             for (int game = 0; game < 2; game++)
             {
                 Thread.Sleep(game == 0 ? 30 : 1000);
-                for (int i = 0; i < 40; i++)
-                {
-                    Game.FillBottomRowForNowMino(tetris);
-                    Game.Type(tetris, 'G');
-                }
+                Game.ClearLines(tetris, 40);
             }
 
             Assert.True(Game.Field<long>(tetris, "beforeTime") > Game.Field<long>(tetris, "_40LineHighScoreTime"));
