@@ -85,6 +85,10 @@ namespace TypingTetris
             {
                 clientWidth = ClientSize.Width;
             }
+            offGraphics.Dispose();
+            offImg.Dispose();
+            offGraphics2.Dispose();
+            offImg2.Dispose();
             offImg = new System.Drawing.Bitmap(clientWidth, clientWidth);
             offGraphics = System.Drawing.Graphics.FromImage(offImg);
             offImg2 = new System.Drawing.Bitmap(ClientSize.Width, ClientSize.Height);
@@ -111,6 +115,10 @@ namespace TypingTetris
             {
                 clientWidth = ClientSize.Width;
             }
+            offGraphics.Dispose();
+            offImg.Dispose();
+            offGraphics2.Dispose();
+            offImg2.Dispose();
             offImg = new System.Drawing.Bitmap(clientWidth, clientWidth);
             offGraphics = System.Drawing.Graphics.FromImage(offImg);
             offImg2 = new System.Drawing.Bitmap(ClientSize.Width, ClientSize.Height);

@@ -1,7 +1,9 @@
+using System;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using TypingTetris;
 using Xunit;
 
@@ -131,6 +133,29 @@ namespace TypingTetromino.Tests
             Assert.Equal(4, paintedCells);
             Assert.Equal(16 * 21 * 21, minoPixels);
             Assert.True(figures);
+        }
+
+        /// <summary>
+        /// フォームは再描画とキー入力のたびに、前のオフスクリーン画像を解放して作り直す．
+        /// </summary>
+        [Fact]
+        public void FormRepaintAndTypedKeyReleaseOldOffscreenImages()
+        {
+            using (Form form = new global::TypingTetris.TypingTetris())
+            {
+                BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+                Func<Image[]> images = () => new[] { "offImg", "offImg2" }.Select(name => (Image)form.GetType().GetField(name, flags).GetValue(form)).ToArray();
+                Image[] first = images();
+                form.GetType().GetMethod("OnPaint", flags).Invoke(form, new object[] { new PaintEventArgs(Graphics.FromImage(new Bitmap(1, 1)), Rectangle.Empty) });
+                Image[] second = images();
+                form.GetType().GetMethod("TypingTetris_KeyDown", flags).Invoke(form, new object[] { form, new KeyEventArgs(Keys.G) });
+
+                // 解放した画像は幅を読むと例外になる
+                foreach (Image image in first.Concat(second))
+                {
+                    Assert.Throws<ArgumentException>(() => image.Width);
+                }
+            }
         }
 
         /// <summary>
