@@ -537,6 +537,7 @@ namespace TypingTetris
                     {
                         tempBrush = new SolidBrush(Color.FromArgb(tempBrushAlpha, mino.GetMinoColor(stage[i][j])));
                         graphics.FillRectangle(tempBrush, stageX + ((i - 4) * (minoSize + minoSpace)) + minoSpace, stageY + ((j - 4) * (minoSize + minoSpace)) + minoSpace, minoSize, minoSize);
+                        tempBrush.Dispose();
                     }
                 }
             }
@@ -583,6 +584,8 @@ namespace TypingTetris
                             graphics.FillRectangle(tempBrush, tempX + minoSize / 2, tempY, minoSize, minoSize);
                             graphics.FillRectangle(tempGhostBrush, stageX + ((nowMinoX - 4 + i) * (minoSize + minoSpace)) + minoSpace, stageY + ((ghostMinoY - 2 + j) * (minoSize + minoSpace)) + minoSpace, minoSize, minoSize);
                         }
+                        tempBrush.Dispose();
+                        tempGhostBrush.Dispose();
                     }
                 }
             }
@@ -607,6 +610,7 @@ namespace TypingTetris
                             {
                                 graphics.FillRectangle(tempBrush, tempX + minoSize / 2, tempY, minoSize, minoSize);
                             }
+                            tempBrush.Dispose();
                         }
                     }
                 }
@@ -630,6 +634,7 @@ namespace TypingTetris
                             {
                                 graphics.FillRectangle(tempBrush, tempX + minoSize / 2, tempY, minoSize, minoSize);
                             }
+                            tempBrush.Dispose();
                         }
                     }
                 }
@@ -653,6 +658,7 @@ namespace TypingTetris
             graphics.DrawString("40lineHS:", font, grayBrush, 0, (minoSize + minoSpace) * 15);
             graphics.DrawString(" LPM: " + _40LineHighScoreLPM / 100 + "." + (_40LineHighScoreLPM % 100).ToString("00"), font, grayBrush, minoSpace, (minoSize + minoSpace) * 16);
             graphics.DrawString(" time: " + _40LineHighScoreTime / 100 + "." + (_40LineHighScoreTime % 100).ToString("00"), font, grayBrush, minoSpace, (minoSize + minoSpace) * 17);
+            font.Dispose();
         }
     }
 }

@@ -113,7 +113,8 @@ namespace TypingTetromino.Tests
         {
             Tetris tetris = new Tetris();
             Bitmap bitmap = new Bitmap(566, 566);
-            tetris.Paint(Graphics.FromImage(bitmap), 566);
+            Graphics graphics = Graphics.FromImage(bitmap);
+            tetris.Paint(graphics, 566);
 
             // 幅 566 ではマスは 21 ドット、間隔 4 ドット、ステージの左上は (156, 31)
             int white = Color.White.ToArgb();
@@ -133,6 +134,10 @@ namespace TypingTetromino.Tests
             Assert.Equal(4, paintedCells);
             Assert.Equal(16 * 21 * 21, minoPixels);
             Assert.True(figures);
+
+            // 描画ごとに作るブラシとフォントは描画の後に解放している
+            Assert.Throws<ArgumentException>(() => graphics.FillRectangle(Game.Field<Brush>(tetris, "tempBrush"), 0, 0, 1, 1));
+            Assert.Throws<ArgumentException>(() => graphics.DrawString("0", Game.Field<Font>(tetris, "font"), Brushes.Black, 0, 0));
         }
 
         /// <summary>
