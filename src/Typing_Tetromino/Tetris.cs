@@ -193,7 +193,7 @@ namespace TypingTetris
         public void Run()
         {
             nowDateTime = DateTime.Now;
-            nowTime = (nowDateTime.Ticks - beforeDateTime.Ticks) / 10000;
+            nowTime = (nowDateTime.Ticks - beforeDateTime.Ticks) / TimeSpan.TicksPerMillisecond;
             nowLPM = (int)((nowLPMCount + 0.1) * 2 / 5 / ((nowTime + 0.1) / 1000 / 60) * 100);
             nowTime /= 10;
             for (int i = 0; i < 4; i++)
