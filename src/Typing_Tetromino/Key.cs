@@ -87,10 +87,8 @@ namespace TypingTetris
         // キー長押し状態を取得する
         public bool GetRepeatedKey(int nChar)
         {
-            bool isRepeatedKey = repeatedKey[nChar];
-
             // 真偽値を返す
-            return isRepeatedKey;
+            return repeatedKey[nChar];
         }
     }
 }
